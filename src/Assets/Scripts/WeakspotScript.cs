@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class WeakspotScript : MonoBehaviour {
+
+	private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if(collision.gameObject.tag == "Player Sword" || collision.gameObject.tag == "Player Bullet")
+        {
+            try
+            {
+                transform.parent.GetComponent<EnemyMeleeScript>().CollisionDetected(this);
+            }
+            catch (System.NullReferenceException)
+            {
+                transform.parent.GetComponent<EnemyRangedScript>().CollisionDetected(this);
+            }
+        }
+    }
+}
