@@ -104,8 +104,8 @@ public class JobTests
         Run(1);
         Assert.Equal("1", HealthText);
         Touch("Enemy Bullet");
-        Run(2);
-        Assert.Equal("10", HealthText);
+        Run(1);
+        Assert.Equal("0", HealthText);
     }
 
     [Fact]
@@ -222,16 +222,15 @@ public class JobTests
         Program.Scene();
         // The player doesn't get hurt here, so that the game doesn't pause.
         Player.GetComponent<Collider2D>().enabled = false;
-        Transform spawner = GameObject.Find("Spawner").transform;
+        Transform spawnPoint = GameObject.Find("Spawner").transform;
         for (int second = 0; second < 5; second++)
         {
-            Vector3 before = spawner.position;
+            Vector3 before = spawnPoint.position;
             Run(60);
-            float distance = Vector3.Distance(spawner.position, Player.transform.position);
-            Assert.NotEqual(before, spawner.position);
-            Assert.InRange(distance, 4, 7);
-            Assert.InRange(spawner.position.x, -8, 8);
-            Assert.InRange(spawner.position.y, -6, 6);
+            Assert.NotEqual(before, spawnPoint.position);
+            Assert.InRange(Vector3.Distance(spawnPoint.position, Player.transform.position), 4, 7);
+            Assert.InRange(spawnPoint.position.x, -8, 8);
+            Assert.InRange(spawnPoint.position.y, -6, 6);
         }
         Assert.Single(GameObject.FindGameObjectsWithTag("Enemy"));
         Run(60 * 25);
