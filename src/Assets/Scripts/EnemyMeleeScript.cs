@@ -61,8 +61,8 @@ public class EnemyMeleeScript : MonoBehaviour
     {
         //Calculates the rotation vector to the player and then adapts it for Unity so that the enemy aims correctly.
         rotation = playerPos - transform.position;
-        float rotFloatX = Mathf.Atan2(rotation.y, rotation.x) * Mathf.Rad2Deg;
-        idealZRotation = rotFloatX - 90;
+        float angleToPlayer = Mathf.Atan2(rotation.y, rotation.x) * Mathf.Rad2Deg;
+        idealZRotation = angleToPlayer - 90;
 
         //Finds the angle between the player and the rotation explicitly on the z axis to determine if they can SEE the player of run towards the player's position.
         calculatedAngle = Mathf.DeltaAngle(idealZRotation, transform.rotation.eulerAngles.z);
