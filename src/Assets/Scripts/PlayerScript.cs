@@ -97,7 +97,7 @@ public class PlayerScript : MonoBehaviour {
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        //Handles the collisions between bullets and the player, ozsome errors would occur when collisions between the player and enemies already existed so this was easier.
+        //Handles the collisions between bullets and the player, some errors would occur when collisions between the player and enemies already existed so this was easier.
         if (collision.gameObject.CompareTag("Enemy") || collision.gameObject.CompareTag("Enemy Bullet"))
         {
 
@@ -113,7 +113,7 @@ public class PlayerScript : MonoBehaviour {
 
             if (health < 1)
             {
-                //The player hascertain  health and once it runs out the player is able to restart.
+                //The player has a certain health and once it runs out the player is able to restart.
                 health = 10;
 
                 //Wait coroutine implemented in order to generate a new damage sequence when the game is resumed.
